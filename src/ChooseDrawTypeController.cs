@@ -42,6 +42,8 @@ public class ChooseDrawTypeController : MonoBehaviour
 
 		Transform drawOnePanel = FindOptionsGrid().Find("DrawOneButton");
 		Transform drawThreePanel = FindOptionsGrid().Find("DrawThreeButton");
+		ChangeButtonLayout(drawOnePanel);
+		ChangeButtonLayout(drawThreePanel);
 	}
 
 	void AdjustCurrentScene () 

@@ -69,6 +69,7 @@ public class ConfigMenuController : MonoBehaviour{
 	}
 
     public void RestoreBillingPurchase() {
+		Renvarix.Android.SmartAds.SharedInstance.RestorePurchases();
     }
 
     public void OpenGamePage() {

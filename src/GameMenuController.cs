@@ -333,7 +333,7 @@ public class GameMenuController : MonoBehaviour
         EndGameSingleStats stats = data as EndGameSingleStats;
 
         UILabel drawType = _menu.transform.Find("EndGameText").FindChild("EndGameDrawType").GetComponent<UILabel>();
-        if (Game.GetInstance().userPrefs.drawType == DrawType.ONE)
+        if (Game.GetInstance().userPrefs.drawType == Game.DrawType.DRAW_SINGLE)
         {
             drawType.text = Localization.Get("end_game_win_draw_one");
         }

@@ -28,7 +28,7 @@ public class OptionsMenuController : MonoBehaviour {
 	public delegate void OpenChangeDrawTypePopup();
 	public delegate void UpdateBackground();
 	public delegate void RestartGame();
-	public delegate void UpdateHintPermission();
+	public delegate void UpdateHintPermission(bool isStart = false);
 
 	/// <summary>
 	/// Binds the delegates to the menu and game controllers found by name in the scene, so those
@@ -266,14 +266,14 @@ public class OptionsMenuController : MonoBehaviour {
 
 	/// <summary>
 	/// Maps a scroll position to a 1-based image id; the second argument is the step count minus
-	/// one. Both the value and the interval are rounded to one decimal before dividing. With three
-	/// steps the argument is 2 and the interval is 0.5, so a value of 1 gives 1 / 0.5 = 2, returned
-	/// as id 3.
+	/// one. The value is rounded to one decimal before dividing by the interval. With three steps
+	/// the argument is 2 and the interval is 0.5, so a value of 1 gives 1 / 0.5 = 2, returned as
+	/// id 3.
 	/// </summary>
 	private int ConvertValueToBkgId(float value, int numberOfSteps){
 		float interval = 1.0f / numberOfSteps;
 		double userValue = Math.Round (Convert.ToDouble (value), 1);
-		double intervalValue = Math.Round (Convert.ToDouble (interval), 1);
+		double intervalValue = Convert.ToDouble (interval);
 		double dBkgId = userValue / intervalValue;
 		
 		int bkgId = Convert.ToInt32 (dBkgId) + 1;

@@ -1,0 +1,9 @@
+namespace Renvarix.Solitaire.Views
+{
+	/// <summary>
+	/// The table, foundation and waste piles.
+	/// </summary>
+	public class CardContainer : AbstractCardContainer
+	{
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Keeps the button container above the banner, as the game menu is kept.
+/// </summary>
+public class UpdateButtonContainerPosition : UpdateGameMenuPosition
+{
+}

@@ -22,6 +22,11 @@ public static class Scenes
 	static Dictionary<string, GameObject> _made = new Dictionary<string, GameObject>();
 
 	/// <summary>
+	/// The scene's AudioController: every button plays its sound through it first.
+	/// </summary>
+	static AudioController _audio;
+
+	/// <summary>
 	/// Makes the object at a path ("UI Root/Camera/Controller"), and its missing parents, with the given components.
 	/// </summary>
 	static GameObject Make(string path, params Type[] components)
@@ -61,6 +66,7 @@ public static class Scenes
 	static GameObject Button(string path, params EventDelegate.Callback[] onClick)
 	{
 		GameObject go = Make(path, typeof(UISprite), typeof(UIButton));
+		EventDelegate.Add(go.GetComponent<UIButton>().onClick, _audio.PlayButtonSound);
 		foreach (EventDelegate.Callback callback in onClick)
 		{
 			EventDelegate.Add(go.GetComponent<UIButton>().onClick, callback);
@@ -96,7 +102,7 @@ public static class Scenes
 		const string C = "UI Root/Camera/Controller";
 		Make("UI Root/Camera", typeof(Camera));
 		StartScreenController start = Add<StartScreenController>(C);
-		Add<AudioController>(C);
+		_audio = Add<AudioController>(C);
 		start._solitaireLogo = Make(C + "/Logo", typeof(UISprite));
 		start.moreGamesButton = Button(C + "/MoreGamesButton", start.OnMoreGamesButtonPressed);
 
@@ -191,7 +197,9 @@ public static class Scenes
 		Begin();
 		const string C = "UI Root/Camera/Controller";
 		Make("UI Root/Camera", typeof(Camera));
+		Make("AudioController", typeof(MusicPlayer)).tag = "AudioController";
 		ChooseDrawTypeController choose = Add<ChooseDrawTypeController>(C);
+		_audio = Add<AudioController>(C);
 		choose._solitaireLogo = Make(C + "/Logo", typeof(UISprite));
 		choose.moreGamesButton = Button(C + "/MoreGamesButton", choose.OnMoreGamesButtonPressed);
 		Button(C + "/GameOptionsGrid/DrawOneButton", choose.OnDrawOneButtonPressed);
@@ -232,7 +240,7 @@ public static class Scenes
 		const string C = "UI Root/Camera/Controller";
 		Make("UI Root/Camera", typeof(Camera));
 		GameMenuController menu = Add<GameMenuController>(C);
-		Add<AudioController>(C);
+		_audio = Add<AudioController>(C);
 		Off(Label(C + "/HintMoves").gameObject);
 		Label(C + "/HintMoves/Shadow");
 		Label(C + "/VegasMode");

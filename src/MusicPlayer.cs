@@ -19,19 +19,6 @@ public class MusicPlayer : MonoBehaviour
 
 	void Awake()
 	{
-		Init();
-	}
-
-	/// <summary>
-	/// Runs once, from Awake or from the first call that needs the sources.
-	/// </summary>
-	private void Init()
-	{
-		if (_music != null)
-		{
-			return;
-		}
-
 		_music = gameObject.AddComponent<AudioSource>();
 		_music.clip = Load("game_music");
 		_music.loop = true;
@@ -59,7 +46,6 @@ public class MusicPlayer : MonoBehaviour
 	/// </summary>
 	public void PlayGameMusic()
 	{
-		Init();
 		if (!_music.isPlaying)
 		{
 			_music.Play();
@@ -68,7 +54,6 @@ public class MusicPlayer : MonoBehaviour
 
 	public void StopGameMusic()
 	{
-		Init();
 		_music.Stop();
 	}
 
@@ -84,7 +69,6 @@ public class MusicPlayer : MonoBehaviour
 
 	public void PlayCardDragSoundInLoop()
 	{
-		Init();
 		if (!_drag.isPlaying)
 		{
 			_drag.Play();
@@ -93,7 +77,6 @@ public class MusicPlayer : MonoBehaviour
 
 	public void StopCardDragSound()
 	{
-		Init();
 		_drag.Stop();
 	}
 
@@ -114,10 +97,6 @@ public class MusicPlayer : MonoBehaviour
 
 	private void PlayEffect(AudioClip clip)
 	{
-		Init();
-		if (clip != null)
-		{
-			_effects.PlayOneShot(clip);
-		}
+		_effects.PlayOneShot(clip);
 	}
 }

@@ -34,14 +34,6 @@ namespace Renvarix.Android
 		}
 
 		/// <summary>
-		/// The purchases the store gave back: none, as nothing was bought.
-		/// </summary>
-		public IList<string> RestoredPurchases
-		{
-			get { return _restoredPurchases.AsReadOnly(); }
-		}
-
-		/// <summary>
 		/// Allows full-screen ads during the game; none are shown here.
 		/// </summary>
 		public bool InGameInterstitialEnabled { get; set; }

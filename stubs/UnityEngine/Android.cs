@@ -10,12 +10,12 @@ namespace UnityEngine
 	{
 		private readonly string _className;
 
-		public AndroidJavaObject(string className, params object[] args)
+		public AndroidJavaObject(string className)
 		{
 			_className = className;
 		}
 
-		public void Call(string methodName, params object[] args)
+		public void Call(string methodName)
 		{
 			if (methodName == "showIcons" || methodName == "hideIcons")
 			{
@@ -24,7 +24,7 @@ namespace UnityEngine
 			Debug.Log("[android] " + _className + "." + methodName + "()");
 		}
 
-		public T Call<T>(string methodName, params object[] args)
+		public T Call<T>(string methodName)
 		{
 			Debug.Log("[android] " + _className + "." + methodName + "()");
 			if (methodName == "currentStore" && EngineHost.Store is T store)

@@ -74,13 +74,12 @@ namespace UnityEngine
 			get { return 1920; }
 		}
 
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static int sleepTimeout { get; set; }
 	}
 
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	/// <summary>
@@ -118,11 +117,7 @@ namespace UnityEngine
 
 	public enum SystemLanguage
 	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-		Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
-		Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-		Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-		ChineseTraditional, Unknown
+		English, French, German, Italian, Spanish, Unknown
 	}
 
 	/// <summary>
@@ -135,11 +130,6 @@ namespace UnityEngine
 			EngineHost.Log?.WriteLine(message?.ToString());
 		}
 
-		public static void LogWarning(object message)
-		{
-			EngineHost.Log?.WriteLine("Warning: " + message);
-		}
-
 		public static void LogError(object message)
 		{
 			EngineHost.Log?.WriteLine("Error: " + message);
@@ -148,7 +138,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Nothing is drawn.
 		/// </summary>
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f)
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
 		{
 		}
 	}

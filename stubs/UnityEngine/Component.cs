@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's components (UnityEngine): Component, Behaviour, MonoBehaviour with
 // Invoke by method name and coroutines, and the yield instructions WaitForSeconds and Coroutine.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -25,7 +24,6 @@ namespace UnityEngine
 		public string tag
 		{
 			get { return owner.tag; }
-			set { owner.tag = value; }
 		}
 
 		public override string name
@@ -37,31 +35,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return owner.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return owner.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return owner.GetComponents<T>();
-		}
-
-		public T GetComponentInChildren<T>()
-		{
-			return owner.GetComponentInChildren<T>();
-		}
-
-		public void SendMessage(string methodName)
-		{
-			owner.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			owner.SendMessage(methodName, value);
 		}
 	}
 
@@ -118,16 +91,9 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Something a coroutine yields to wait on.
-	/// </summary>
-	public class YieldInstruction
-	{
-	}
-
-	/// <summary>
 	/// Resumes the coroutine at the first frame when this many seconds have passed.
 	/// </summary>
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 
@@ -140,7 +106,7 @@ namespace UnityEngine
 	/// <summary>
 	/// A running coroutine; yielding it waits until it ends.
 	/// </summary>
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal bool done;
 	}

@@ -182,18 +182,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Steps frames until Time.time has advanced by `seconds`.
-		/// </summary>
-		public static void Run(float seconds)
-		{
-			double end = _clock + seconds;
-			while (_clock + Epsilon < end)
-			{
-				Step();
-			}
-		}
-
-		/// <summary>
 		/// Destroys every scene object as Unity does on exit (OnDisable, then OnDestroy).
 		/// </summary>
 		public static void DestroyScene()
@@ -482,7 +470,7 @@ namespace UnityEngine
 			return all;
 		}
 
-		internal static Object Instantiate(Object original, Transform parent)
+		internal static Object Instantiate(Object original)
 		{
 			if (original == null)
 			{
@@ -493,13 +481,10 @@ namespace UnityEngine
 				GameObject source = original as GameObject ?? ((Component)original).owner;
 				Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 				List<Component> copies = new List<Component>();
-				GameObject root = CloneTree(source, parent is not null && !parent.destroyed ? parent : null, map, copies);
-				if (root.transform.parentRaw is null)
-				{
-					root.transform.localPosition = source.transform.position;
-					root.transform.localRotation = source.transform.rotation;
-					root.transform.localScale = source.transform.lossyScale;
-				}
+				GameObject root = CloneTree(source, null, map, copies);
+				root.transform.localPosition = source.transform.position;
+				root.transform.localRotation = source.transform.rotation;
+				root.transform.localScale = source.transform.lossyScale;
 				foreach (KeyValuePair<Object, Object> pair in map)
 				{
 					if (pair.Key is Component from && !(from is Transform))

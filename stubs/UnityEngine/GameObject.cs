@@ -17,20 +17,8 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, false)
 		{
-		}
-
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type type in components)
-			{
-				AddComponent(type);
-			}
 		}
 
 		/// <summary>
@@ -49,11 +37,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return (Transform)components[0]; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public bool activeSelf
@@ -100,12 +83,10 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type type in new Type[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+				Type type = require.m_Type0;
+				if (type != null && !type.IsAbstract && GetComponent(type) == null)
 				{
-					if (type != null && !type.IsAbstract && GetComponent(type) == null)
-					{
-						AddComponent(type);
-					}
+					AddComponent(type);
 				}
 			}
 			Component component = (Component)Activator.CreateInstance(componentType, true);
@@ -165,28 +146,6 @@ namespace UnityEngine
 				}
 			}
 			return found.ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return components.FindAll(type.IsInstanceOfType).ToArray();
-		}
-
-		/// <summary>
-		/// Depth first, this object first; only active objects count.
-		/// </summary>
-		public T GetComponentInChildren<T>()
-		{
-			if (!activeInHierarchy)
-			{
-				return default(T);
-			}
-			T found = GetComponent<T>();
-			for (int i = 0; found == null && i < transform.childCount; i++)
-			{
-				found = transform.GetChild(i).gameObject.GetComponentInChildren<T>();
-			}
-			return found;
 		}
 
 		/// <summary>

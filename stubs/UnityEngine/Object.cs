@@ -18,34 +18,16 @@ namespace UnityEngine
 		/// Clones a GameObject (with its children and components) or a component's object; the clone is
 		/// a root object at the original's world pose.
 		/// </summary>
-		public static Object Instantiate(Object original)
-		{
-			return EngineHost.Instantiate(original, null);
-		}
-
-		/// <summary>
-		/// Clones under `parent`, keeping the original's local pose.
-		/// </summary>
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return EngineHost.Instantiate(original, parent);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)EngineHost.Instantiate(original, null);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)EngineHost.Instantiate(original, parent);
+			return (T)EngineHost.Instantiate(original);
 		}
 
 		/// <summary>
 		/// Destroys a GameObject (with its children) or a component at the end of the frame, or once
 		/// `t` seconds have passed.
 		/// </summary>
-		public static void Destroy(Object obj, float t = 0f)
+		public static void Destroy(Object obj, float t)
 		{
 			if (obj is not null && !obj.destroyed)
 			{
@@ -63,11 +45,6 @@ namespace UnityEngine
 		public static bool operator !=(Object x, Object y)
 		{
 			return !(x == y);
-		}
-
-		public static implicit operator bool(Object obj)
-		{
-			return obj != null;
 		}
 
 		public override bool Equals(object other)
@@ -98,10 +75,6 @@ namespace UnityEngine
 		public UnityException(string message) : base(message)
 		{
 		}
-
-		public UnityException(string message, Exception innerException) : base(message, innerException)
-		{
-		}
 	}
 
 	/// <summary>
@@ -111,22 +84,10 @@ namespace UnityEngine
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
 
 		public RequireComponent(Type requiredComponent)
 		{
 			m_Type0 = requiredComponent;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent)
-		{
-			m_Type1 = requiredComponent2;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2)
-		{
-			m_Type2 = requiredComponent3;
 		}
 	}
 }

@@ -15,21 +15,15 @@ namespace UnityEngine
 			this.origin = origin;
 			this.direction = direction.normalized;
 		}
-
-		public Vector3 GetPoint(float distance)
-		{
-			return origin + direction * distance;
-		}
 	}
 
 	/// <summary>
-	/// What a ray hit: the collider, its object's transform, the point and the distance.
+	/// What a ray hit: the collider, its object's transform and the distance.
 	/// </summary>
 	public struct RaycastHit
 	{
 		public Transform transform { get; internal set; }
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
 	}
 
@@ -38,8 +32,6 @@ namespace UnityEngine
 	/// </summary>
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
-
 		/// <summary>
 		/// The world-space box around the collider.
 		/// </summary>
@@ -68,13 +60,11 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
-
 		/// <summary>
-		/// The nearest enabled box collider, on an active scene object whose layer is in the mask, that
-		/// the ray meets within maxDistance.
+		/// The nearest box collider, on an active scene object whose layer is in the mask, that the ray
+		/// meets within maxDistance.
 		/// </summary>
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
 			bool hit = false;
@@ -86,20 +76,15 @@ namespace UnityEngine
 				}
 				foreach (Component component in go.components)
 				{
-					if (component is BoxCollider box && box.enabled && box.bounds.IntersectRay(ray, out float distance)
+					if (component is BoxCollider box && box.bounds.IntersectRay(ray, out float distance)
 						&& distance <= maxDistance && (!hit || distance < hitInfo.distance))
 					{
 						hit = true;
-						hitInfo = new RaycastHit { transform = go.transform, collider = box, point = ray.GetPoint(distance), distance = distance };
+						hitInfo = new RaycastHit { transform = go.transform, collider = box, distance = distance };
 					}
 				}
 			}
 			return hit;
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(ray, out RaycastHit hitInfo, maxDistance, layerMask);
 		}
 	}
 }

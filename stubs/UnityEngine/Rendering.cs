@@ -22,10 +22,6 @@ namespace UnityEngine
 	/// </summary>
 	public class TextAsset : Object
 	{
-		public TextAsset() : this("")
-		{
-		}
-
 		public TextAsset(string text)
 		{
 			this.text = text;
@@ -37,7 +33,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
+		public Vector2 mainTextureScale { get; set; }
 	}
 
 	/// <summary>
@@ -52,7 +48,6 @@ namespace UnityEngine
 		public Material material
 		{
 			get { return _material ??= new Material { name = name }; }
-			set { _material = value; }
 		}
 	}
 
@@ -100,7 +95,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
-		public float volume { get; set; } = 1f;
 		public bool isPlaying { get; private set; }
 		public readonly List<AudioClip> played = new List<AudioClip>();
 

@@ -28,11 +28,6 @@ namespace UnityEngine
 			return Files(path).SelectMany(Assets).FirstOrDefault(systemTypeInstance.IsInstanceOfType);
 		}
 
-		public static T Load<T>(string path) where T : Object
-		{
-			return (T)Load(path, typeof(T));
-		}
-
 		/// <summary>
 		/// Every asset of that type in the file at that path (a sheet's sprites) or in the folder.
 		/// </summary>

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Transform (UnityEngine): the parent/child tree of the scene and each
 // object's pose, local and in the world (world = parent's world * translate * rotate * scale).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,7 +7,7 @@ namespace UnityEngine
 	/// <summary>
 	/// Position, rotation and scale relative to the parent; the world values follow the parent chain.
 	/// </summary>
-	public sealed class Transform : Component, IEnumerable
+	public sealed class Transform : Component
 	{
 		internal Transform parentRaw;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -56,11 +55,6 @@ namespace UnityEngine
 		public int childCount
 		{
 			get { return children.Count; }
-		}
-
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
 		}
 
 		/// <summary>
@@ -125,11 +119,6 @@ namespace UnityEngine
 			localRotation = localRotation * Quaternion.Euler(eulerAngles);
 		}
 
-		public void Rotate(float xAngle, float yAngle, float zAngle)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle));
-		}
-
 		/// <summary>
 		/// A point in this object's space to world space.
 		/// </summary>
@@ -146,11 +135,6 @@ namespace UnityEngine
 		{
 			Vector3 inParent = parentRaw is null ? point : parentRaw.InverseTransformPoint(point);
 			return Vector3.Divide(Quaternion.Inverse(localRotation) * (inParent - localPosition), localScale);
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return children.ToArray().GetEnumerator();
 		}
 	}
 }

@@ -23,6 +23,7 @@ public class Player
 	string _scene;
 	Dictionary<UILabel, string> _labels = new Dictionary<UILabel, string>();
 	HashSet<string> _glows = new HashSet<string>();
+	string _background;
 	StringBuilder _seen = new StringBuilder();
 
 	public bool Quit { get; private set; }
@@ -139,7 +140,8 @@ public class Player
 	}
 
 	/// <summary>
-	/// One frame, then what it showed for a moment: a new scene, labels that changed, cards that began to glow.
+	/// One frame, then what it showed for a moment: a new scene, labels that changed, cards that began to glow, a
+	/// new background.
 	/// </summary>
 	void Frame()
 	{
@@ -172,6 +174,13 @@ public class Player
 			}
 		}
 		_glows = glows;
+		GameObject background = GameObject.Find("Background");
+		Texture texture = background == null ? null : background.GetComponent<Renderer>().material.mainTexture;
+		if (texture != null && texture.name != _background)
+		{
+			_background = texture.name;
+			_seen.AppendLine("Background = " + _background);
+		}
 	}
 
 	/// <summary>

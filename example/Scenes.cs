@@ -243,7 +243,7 @@ public static class Scenes
 		_audio = Add<AudioController>(C);
 		Off(Label(C + "/HintMoves").gameObject);
 		Label(C + "/HintMoves/Shadow");
-		Label(C + "/VegasMode");
+		Label(C + "/VegasMode", "Vegas");
 		Add<GameScoreViewModel>(C + "/Score").localizationKey = "game_score";
 		Add<GameMovesViewModel>(C + "/Moves").localizationKey = "game_moves";
 		Add<ChangeLabelValueScript>(C + "/Time").ValueChanged = game.GetGameTimeText;

@@ -151,6 +151,8 @@ public class Player
 			_scene = EngineHost.CurrentScene;
 			_labels.Clear();
 			_seen.AppendLine("== " + _scene + " ==");
+			// The new scene's scripts start on the next frame, before anything of it is shown.
+			return;
 		}
 		HashSet<string> glows = new HashSet<string>();
 		foreach (GameObject go in EngineHost.SceneObjects)

@@ -1,7 +1,6 @@
 // Stand-in for the ad and billing plugin (Renvarix.Android): there is no ad network and no store on
 // this device, so no ad is ever shown and restoring purchases finds nothing bought.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Renvarix.Android
@@ -13,7 +12,6 @@ namespace Renvarix.Android
 	public class SmartAds
 	{
 		private static SmartAds _sharedInstance;
-		private readonly List<string> _restoredPurchases = new List<string>();
 		private bool _bannerHidden;
 
 		/// <summary>
@@ -94,21 +92,12 @@ namespace Renvarix.Android
 		}
 
 		/// <summary>
-		/// Asks the store for what the player owns and keeps it.
+		/// There is no store here, so the player owns nothing to restore.
 		/// </summary>
 		public void RestorePurchases()
 		{
 			restoreRequests++;
-			_restoredPurchases.AddRange(OwnedProducts());
-			Console.WriteLine("[service] restore purchases: " + (_restoredPurchases.Count == 0 ? "nothing was bought" : string.Join(", ", _restoredPurchases)));
-		}
-
-		/// <summary>
-		/// The store's answer: there is no store here, so the player owns nothing.
-		/// </summary>
-		private static string[] OwnedProducts()
-		{
-			return new string[0];
+			Console.WriteLine("[service] restore purchases: nothing was bought");
 		}
 
 		private static void NoAd(string moment)

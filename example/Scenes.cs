@@ -149,12 +149,8 @@ public static class Scenes
 		Off(Make(P + "/SavedGamePopup"));
 		Button(P + "/SavedGamePopup/ContinueButton", start.ContinuGame);
 		Button(P + "/SavedGamePopup/NewGameButton", start.StartNewGameSingle);
-		Off(Make(P + "/CleanStatsPopup"));
-		Button(P + "/CleanStatsPopup/YesButton", start.CleanPlayerStats);
-		Button(P + "/CleanStatsPopup/NoButton", start.ClosePopup);
-		Off(Make(P + "/QuitAppPopup"));
-		Button(P + "/QuitAppPopup/YesButton", start.QuitAppConfirm);
-		Button(P + "/QuitAppPopup/NoButton", start.ClosePopup);
+		Popup(P + "/CleanStatsPopup", start.CleanPlayerStats, start.ClosePopup);
+		Popup(P + "/QuitAppPopup", start.QuitAppConfirm, start.ClosePopup);
 		Off(Make(P + "/RulesPopup"));
 		Label(P + "/RulesPopup/RulesPanel/RulesTable");
 		Button(P + "/RulesPopup/CloseButton", start.ClosePopup);

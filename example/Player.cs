@@ -193,8 +193,7 @@ public class Player
 		CardView card = FindCard(name) ?? TopCard(name);
 		if (card != null)
 		{
-			Press(card);
-			Release(card);
+			Touch(card);
 			return null;
 		}
 		UIButton button = Find<UIButton>(name);
@@ -214,27 +213,24 @@ public class Player
 		{
 			return card == null ? "no card " + cardName : "no pile " + pileName;
 		}
-		Vector3 from = card.transform.position;
-		Vector3 to = pile.cards.Count > 0 ? pile.cards[pile.cards.Count - 1].transform.position : pile.transform.position;
-		Press(card);
-		for (int i = 1; i <= 5; i++)
-		{
-			Input.mousePosition = Vector3.Lerp(from, to, i / 5f);
-			card.gameObject.SendMessage("OnMouseDrag");
-			Frame();
-		}
-		Release(card);
+		Touch(card, pile.cards.Count > 0 ? pile.cards[pile.cards.Count - 1].transform.position : pile.transform.position);
 		return null;
 	}
 
-	static void Press(CardView card)
+	/// <summary>
+	/// Presses a card, drags it to the point over a few frames when one is given, and lets go.
+	/// </summary>
+	public void Touch(CardView card, Vector3? to = null)
 	{
-		Input.mousePosition = card.transform.position;
+		Vector3 from = card.transform.position;
+		Input.mousePosition = from;
 		card.gameObject.SendMessage("OnMouseDown");
-	}
-
-	static void Release(CardView card)
-	{
+		for (int i = 1; to != null && i <= 5; i++)
+		{
+			Input.mousePosition = Vector3.Lerp(from, to.Value, i / 5f);
+			card.gameObject.SendMessage("OnMouseDrag");
+			Frame();
+		}
 		card.gameObject.SendMessage("OnMouseUp");
 	}
 

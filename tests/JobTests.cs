@@ -192,14 +192,14 @@ public class JobTests : World
 		CardView h8 = Card("hearts_8");
 		Vector3 home = h8.transform.position;
 		Do("drag hearts_8 TablePile3");
-		Touch(h8, new Vector3(10f, -8f, 0f));
+		P.Touch(h8, new Vector3(10f, -8f, 0f));
 		P.Settle(1);
 		Assert.Equal(("C5 h8|s9|d9|s1|c6|||||||D2 D3|", home), (Cards(M), h8.transform.position));
 		Do("drag hearts_8 TablePile2", "tap spades_1");
 		Assert.Equal(("c5|s9 h8|d9||c6|||s1||||D2 D3|", 15, 2), (Cards(M), M.Score, M.NumberOfMovements));
 		CardView c6 = Card("clubs_6");
 		float x = c6.transform.position.x;
-		Touch(c6);
+		P.Touch(c6);
 		EngineHost.Step();
 		Assert.NotEqual(x, c6.transform.position.x);
 		P.Settle(1);

@@ -189,21 +189,4 @@ public abstract class World : IDisposable
 				string.Join(" ", Pile(c.ToString()).cards.Select(Player.Shows)));
 		}
 	}
-
-	/// <summary>
-	/// Presses a card, drags it to the point if given, and lets go, without the settling frames.
-	/// </summary>
-	protected static void Touch(CardView card, Vector3? to = null)
-	{
-		Vector3 from = card.transform.position;
-		Input.mousePosition = from;
-		card.gameObject.SendMessage("OnMouseDown");
-		for (int i = 1; to != null && i <= 5; i++)
-		{
-			Input.mousePosition = Vector3.Lerp(from, to.Value, i / 5f);
-			card.gameObject.SendMessage("OnMouseDrag");
-			EngineHost.Step();
-		}
-		card.gameObject.SendMessage("OnMouseUp");
-	}
 }

@@ -47,6 +47,11 @@ public class GameController : MonoBehaviour
 	private bool firstMovement;
 	private bool _gameLocked;
 
+	// The draw and score types the current game is played under. The options change the types
+	// before they restart the deal, so the interrupted game is booked under these.
+	private bool _drawThree;
+	private bool _vegas;
+
 	// Animation Control vars
 	private bool _isAutoCompleteAnimating;
 	private bool _isMagicWandAnimating;
@@ -117,6 +122,8 @@ public class GameController : MonoBehaviour
 	private void createGame(int shuffleSeed = 0)
 	{
 		Game.GetInstance().DontSave = false;
+		_drawThree = Game.GetInstance().IsDrawThree();
+		_vegas = Game.GetInstance().IsVegas();
 
 		AnalyticsLog();
 
@@ -500,7 +507,7 @@ public class GameController : MonoBehaviour
 
 	private void restartGame(Renvarix.IEvent evnt) 
 	{
-		if (Game.GetInstance().IsVegas() && Game.GetInstance().userPrefs.vegasCumulative) {
+		if (_vegas && Game.GetInstance().userPrefs.vegasCumulative) {
 			Game.GetInstance().userPrefs.vegasCumulativePoints = gameModel.Score;
 		}
 
@@ -514,7 +521,7 @@ public class GameController : MonoBehaviour
 	private void resetGame(bool currentGameLost)
 	{
 		if (currentGameLost) {
-			if (Game.GetInstance().IsDrawThree()) {
+			if (_drawThree) {
 				Game.GetInstance().userPrefs.DrawThreeStatistics.GamesLost++;
 				Game.GetInstance().userPrefs.DrawThreeStatistics.CurrentWinningStreak = 0;
 				SolitaireLog.Log ("resetGame - RESET WINNING STREAK");

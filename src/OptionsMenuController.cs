@@ -151,7 +151,8 @@ public class OptionsMenuController : MonoBehaviour {
 
 	/// <summary>
 	/// Flips the current draw type rather than reading the bar, then restarts the deal so the new
-	/// draw rule applies from the first card.
+	/// draw rule applies from the first card. The restart books the interrupted game as lost under
+	/// the type it was played with, not the new one.
 	/// </summary>
 	public void ChangeDrawType(){
 		SolitaireLog.Log ("CHANGE DRAW TYPE");
@@ -204,7 +205,8 @@ public class OptionsMenuController : MonoBehaviour {
 
 	/// <summary>
 	/// Flips the scoring mode, shows or hides the Vegas display to match, and restarts the deal so
-	/// the score starts fresh under the new rules.
+	/// the score starts fresh under the new rules. Only an interrupted Vegas game carries its score
+	/// into the Vegas total.
 	/// </summary>
 	public void ChangeScoreType(){
 		if(Game.GetInstance().IsVegas() == true) {

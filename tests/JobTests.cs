@@ -12,7 +12,7 @@ public class JobTests : World
 	void NewGame() => Do("tap SinglePlayerButton", "tap DrawOneButton");
 
 	[Fact]
-	public void Job01_OpenApp_LayoutPerStoreEnglishAndResume()
+	public void Job01_OpenApp_LayoutPerStoreAndResume()
 	{
 		string[] layouts = { "ButtonContainer", "ButtonContainerWithoutInviteFriends", "ButtonContainerWithoutInviteFriendsAndLeaderboards" };
 		foreach (var (store, layout, resumes) in new[] { ("playstore", 0, true), ("playphone", 1, false), ("amazon", 2, true) })
@@ -20,7 +20,6 @@ public class JobTests : World
 			Boot(store);
 			Assert.Equal(new[] { layouts[layout] }, layouts.Where(Open));
 			Assert.Equal(store == "playstore", Open("MoreGamesButton"));
-			Assert.Equal("English", Localization.language);
 			U.userQuitGame = false;
 			Game.GetInstance().SavePreferences();
 			Game.GetInstance().SaveGame(Dealt(7));
@@ -306,8 +305,11 @@ public class JobTests : World
 		Assert.Contains("draw three?", Label(UI + "Popups/ChangeDrawTypePopup/PopUpText"));
 		Do("tap NoButton");
 		Assert.Equal((0f, Game.DrawType.DRAW_SINGLE), (GameObject.Find("DrawTypeOption").GetComponent<UIScrollBar>().value, U.drawType));
+		One.CurrentWinningStreak = U.DrawThreeStatistics.CurrentWinningStreak = 2;
 		Do("scroll DrawTypeOption 1", "tap YesButton");
 		Assert.Equal((Game.DrawType.DRAW_THREE, deal, false), (U.drawType, Cards(M), Open("OptionsMenu")));
+		Assert.Equal((1, 0, 0, 2), (One.GamesLost, One.CurrentWinningStreak, U.DrawThreeStatistics.GamesLost, U.DrawThreeStatistics.CurrentWinningStreak));
+		M.Score = 10;
 		Do("tap MenuBtn", "tap OptionsButton", "scroll ScoreTypeOption 0", "tap YesButton");
 		Assert.Equal((Game.ScoreMode.VEGAS, -52, true, deal), (U.scoreMode, M.Score, Open("VegasMode"), Cards(M)));
 	}

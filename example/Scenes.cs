@@ -86,11 +86,6 @@ public static class Scenes
 		_made.Clear();
 	}
 
-	static void Dispatch(string type)
-	{
-		Renvarix.RenvarixLib.instance.eventDispatcher.dispatch(type);
-	}
-
 	static void BuildStartScreen()
 	{
 		Begin();
@@ -164,11 +159,10 @@ public static class Scenes
 		string table = path + "/ConfigMenuPanel/ConfigTable";
 		Make(path + "/ConfigMenuPanel", typeof(UIScrollView));
 		Make(table, typeof(UISprite), typeof(BoxCollider), typeof(AdjustConfigTableColliderSize));
-		GameObject sound = Button(table + "/SoundItem/SoundToggle");
+		ChangeSoundOption toggle = Add<ChangeSoundOption>(table + "/SoundItem/SoundToggle");
+		GameObject sound = Button(table + "/SoundItem/SoundToggle", toggle.Toggle);
 		config.soundSpriteBkg = sound.GetComponent<UISprite>();
 		config.soundButtonBkg = sound.GetComponent<UIButton>();
-		Button(table + "/SoundItem/SoundOnButton", () => Dispatch(ConfigMenuController.TURN_ON_SOUND_OPTION_EVENT));
-		Button(table + "/SoundItem/SoundOffButton", () => Dispatch(ConfigMenuController.TURN_OFF_SOUND_OPTION_EVENT));
 		config._appVersion = Label(table + "/VersionItem/Version");
 		if (likeIt)
 		{
@@ -242,7 +236,7 @@ public static class Scenes
 		Label(C + "/VegasMode", "Vegas");
 		Add<GameScoreViewModel>(C + "/Score").localizationKey = "game_score";
 		Add<GameMovesViewModel>(C + "/Moves").localizationKey = "game_moves";
-		Add<ChangeLabelValueScript>(C + "/Time").ValueChanged = game.GetGameTimeText;
+		Add<ChangeLabelValueScript>(C + "/Time");
 		Off(Make(C + "/BannerOutline", typeof(UIWidget)));
 		game._bannerOutline = Add<UpdateBannerOutlineSize>(C + "/BannerOutline");
 		game._buttonContainer = Add<UpdateButtonContainerPosition>(C + "/ButtonContainer");
@@ -285,9 +279,7 @@ public static class Scenes
 		options.ChangeCardBackgroundOptionScroll = Scroll(M + "/OptionsMenu/CardBackOption", 5, options.ChangeCardBackground);
 		options.ChangeHintPermissionOptionScroll = Scroll(M + "/OptionsMenu/HintOption", 3, options.ChangeHintPermission);
 		Label(M + "/OptionsMenu/HintOption/Foreground/Type3");
-		UIScrollBar sound = Add<UIScrollBar>(M + "/OptionsMenu/SoundOption");
-		sound.value = 1;
-		options.ChangeSoundOptionScroll = Scroll(M + "/OptionsMenu/SoundOption", 2, () => Dispatch(sound.value == 1 ? ConfigMenuController.TURN_ON_SOUND_OPTION_EVENT : ConfigMenuController.TURN_OFF_SOUND_OPTION_EVENT));
+		options.ChangeSoundOptionScroll = Scroll(M + "/OptionsMenu/SoundOption", 2, Add<ChangeSoundOption>(M + "/OptionsMenu/SoundOption").FollowScroll);
 		Button(M + "/OptionsMenu/CloseButton", menu.CloseMenu);
 
 		const string P = C + "/Popups";

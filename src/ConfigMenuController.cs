@@ -22,6 +22,15 @@ public class ConfigMenuController : MonoBehaviour{
 		// Runs in Awake so the version shows before the first frame.
 		_appVersion.text = new TrackedBundleVersion().current.version;
 	}
+
+	private void OnEnable() {
+		// The toggle opens on the saved setting.
+		string sprite = Game.GetInstance().userPrefs.soundOn ? "config_item_toggle_bkg_on" : "config_item_toggle_bkg_off";
+		soundSpriteBkg.spriteName = sprite;
+		soundButtonBkg.normalSprite = sprite;
+		soundSpriteBkg.MarkAsChanged();
+	}
+
 	private void Start(){
 		// Listeners are dropped in OnDestroy; without that the dispatcher would keep calling a
 		// destroyed menu.

@@ -86,6 +86,8 @@ public class GameController : MonoBehaviour
 
 		addListeners();
 
+		GameObject.Find("UI Root").transform.FindChild("Camera").FindChild("Controller").FindChild("Time").GetComponent<ChangeLabelValueScript>().ValueChanged = GetGameTimeText;
+
 		containerReferenceManager = new ContainerModelViewManager();
 		createGame();
 	}

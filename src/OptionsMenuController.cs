@@ -82,6 +82,7 @@ public class OptionsMenuController : MonoBehaviour {
 
 		ResetDrawTypeScroll ();
 		ResetScoreTypeScroll ();
+		ChangeSoundOptionScroll.GetComponent<UIScrollBar> ().value = prefs.soundOn ? 1 : 0;
 		UpdateSoundTextColor ();
 		// From here on, scroll changes come from the player and may ask to restart the deal.
 		startOver = true;

@@ -186,7 +186,7 @@ public class Player
 	}
 
 	/// <summary>
-	/// A card by its face sprite, a pile (its top card, or the pile itself when empty), or a button.
+	/// A card by its face sprite, a pile (its top card; an empty pile only where it is a button: the deck), or a button.
 	/// </summary>
 	string Tap(string name)
 	{

@@ -90,8 +90,10 @@ public static class Scenes
 	{
 		Begin();
 		VersionControl version = Add<VersionControl>("VersionControlGameObject");
-		version.minimumVersion = "1.0.0";
-		version.latestVersion = "1.0.0";
+		// The versions the store publishes; by default the game's own, so no update is asked for.
+		string own = new TrackedBundleVersion().current.version;
+		version.minimumVersion = EngineHost.Setting("SOLITAIRE_MINIMUM_VERSION", own);
+		version.latestVersion = EngineHost.Setting("SOLITAIRE_LATEST_VERSION", own);
 		Make("AudioController", typeof(MusicPlayer)).tag = "AudioController";
 
 		const string C = "UI Root/Camera/Controller";

@@ -121,11 +121,12 @@ public class StartScreenController : MonoBehaviour
 		{
 			AnalyticsController.googleAnalytics.LogScreen("Solitaire Home Screen");
 
-            // Back and menu keys are only subscribed when the home screen stays. When a saved game
-            // jumps straight to NewGameScene, neither listener is added. OnDestroy drops them
-            // either way.
+            // Back and menu keys, and the invite popup's close, are only subscribed when the home
+            // screen stays. When a saved game jumps straight to NewGameScene, none of these
+            // listeners is added. OnDestroy drops them either way.
             Renvarix.RenvarixLib.instance.eventDispatcher.addListener("native_back_pressed", BackButtonPressed);
             Renvarix.RenvarixLib.instance.eventDispatcher.addListener("native_menu_pressed", MenuButtonPressed);
+            Renvarix.RenvarixLib.instance.eventDispatcher.addListener(InviteFriendPopupViewModel.CLOSED_INVITE, ClosedInvitePopup);
 
             if (InviteFriendConfig.Instance.URL == string.Empty)
             {
@@ -162,6 +163,7 @@ public class StartScreenController : MonoBehaviour
 
         Renvarix.RenvarixLib.instance.eventDispatcher.dropListener("native_back_pressed", BackButtonPressed);
         Renvarix.RenvarixLib.instance.eventDispatcher.dropListener("native_menu_pressed", MenuButtonPressed);
+        Renvarix.RenvarixLib.instance.eventDispatcher.dropListener(InviteFriendPopupViewModel.CLOSED_INVITE, ClosedInvitePopup);
 	}
 	
 	public void OnMoreGamesButtonPressed()

@@ -1,4 +1,5 @@
 // One test for each job of GAPS.md, driven through the example's scenes and Player commands.
+using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Renvarix.Android;
@@ -31,10 +32,18 @@ public class JobTests : World
 	[Fact]
 	public void Job02_SinglePlayer_UpdatePopupThenSavedGamePopup()
 	{
+		Environment.SetEnvironmentVariable("SOLITAIRE_MINIMUM_VERSION", "2.0");
+		foreach (string store in new[] { "playphone", "playstore" })
+		{
+			Boot(store);
+			Do("tap SinglePlayerButton");
+			Assert.Equal((store == "playstore", store == "playstore" ? Scenes.START : Scenes.CHOOSE), (Open("MustUpdatePopup"), EngineHost.CurrentScene));
+		}
+		Environment.SetEnvironmentVariable("SOLITAIRE_MINIMUM_VERSION", null);
+		Environment.SetEnvironmentVariable("SOLITAIRE_LATEST_VERSION", "1.1");
 		Boot();
 		One.CurrentWinningStreak = 3;
 		Game.GetInstance().SaveGame(Dealt(7));
-		GameObject.Find("VersionControlGameObject").GetComponent<VersionControl>().latestVersion = "1.1";
 		Do("tap SinglePlayerButton");
 		Assert.True(Open("ShouldUpdatePopup"));
 		Do("tap LaterButton");
@@ -43,7 +52,7 @@ public class JobTests : World
 		Assert.Equal((Scenes.CHOOSE, 1, 0, false), (EngineHost.CurrentScene, One.GamesLost, One.CurrentWinningStreak, Game.GetInstance().HasSavedGame()));
 		Do("tap BackButton");
 		Game.GetInstance().SaveGame(Dealt(7));
-		Do("tap SinglePlayerButton", "tap ContinueButton");
+		Do("tap SinglePlayerButton", "tap LaterButton", "tap ContinueButton");
 		Assert.Equal((Scenes.GAME, 7), (EngineHost.CurrentScene, M.ShuffleSeed));
 	}
 
@@ -59,6 +68,7 @@ public class JobTests : World
 	public void Job04_ConfigMenu_SoundVersionPagesRestoreScroll()
 	{
 		Boot();
+		U.soundOn = false;
 		int restores = SmartAds.SharedInstance.restoreRequests;
 		Do("tap ConfigButton");
 		string table = UI + "Menus/ConfigMenu/ConfigMenuPanel/ConfigTable/";
@@ -106,8 +116,10 @@ public class JobTests : World
 		Boot();
 		Do("tap MoreGamesButton", "tap LeaderboardsButton", "tap RulesButton");
 		Assert.StartsWith("Move all 52 cards", Label(UI + "Popups/RulesPopup/RulesPanel/RulesTable"));
-		Do("tap CloseButton", "tap InviteFriendsButton", "back");
-		GameObject.Find("VersionControlGameObject").GetComponent<VersionControl>().latestVersion = "1.1";
+		Do("tap CloseButton", "tap InviteFriendsButton", "tap StatsButton");
+		Assert.True(Open("StatsMenu"));
+		Environment.SetEnvironmentVariable("SOLITAIRE_LATEST_VERSION", "1.1");
+		Boot();
 		Do("tap SinglePlayerButton", "tap UpdateButton");
 		foreach (string s in new[] { "more games menu", "leaderboards: ", "invite friends: https://play.google.com/store/apps/details?id=YOUR_PACKAGE_NAME&hl=US", "app market" })
 		{
@@ -260,6 +272,8 @@ public class JobTests : World
 		var boards = Singleton<GameServices>.Instance.BestScores;
 		Assert.Equal((1L, 15L), (boards[LeaderBoardsUtil.DRAW_1_VICTORIES_ID], boards[LeaderBoardsUtil.MAXIMUM_VEGAS_CUMULATIVE]));
 		Assert.Contains("winning", Played);
+		Do("tap ShareButton", "tap ShareButton");
+		Assert.Equal(2, Regex.Matches(Out.ToString(), "invite friends: ").Count);
 		Do("pause");
 		Assert.False(Game.GetInstance().HasSavedGame());
 		Assert.Contains("\"gamesWon\":1", Game.GetInstance().ReadPreferences());

@@ -34,6 +34,8 @@ public abstract class World : IDisposable
 	public void Dispose()
 	{
 		EngineHost.Reset();
+		Environment.SetEnvironmentVariable("SOLITAIRE_MINIMUM_VERSION", null);
+		Environment.SetEnvironmentVariable("SOLITAIRE_LATEST_VERSION", null);
 		Console.SetOut(_console);
 		_dirs.Where(Directory.Exists).ToList().ForEach(d => Directory.Delete(d, true));
 	}

@@ -1,5 +1,6 @@
 // Stand-in for the game's platform plugins (more games, store page, rating prompt, invitations):
-// nothing can open on this device, so each call prints what it would open.
+// nothing can open on this device, so each call prints what it would open. The invitation has no
+// screen to keep open, so it reports its popup closed at once.
 using System;
 
 namespace Renvarix.Solitaire.Plugins.Implementations
@@ -50,6 +51,7 @@ namespace Renvarix.Solitaire.Plugins.Implementations
 		public void ShowInviteFriendsPopup()
 		{
 			Console.WriteLine("[service] invite friends: " + InviteFriendConfig.Instance.URL);
+			Renvarix.RenvarixLib.instance.eventDispatcher.dispatch(InviteFriendPopupViewModel.CLOSED_INVITE);
 		}
 	}
 }

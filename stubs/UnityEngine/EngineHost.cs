@@ -625,7 +625,10 @@ namespace UnityEngine
 			return value;
 		}
 
-		private static string Setting(string name, string fallback)
+		/// <summary>
+		/// An environment variable of the host's, or the fallback when it is unset or empty.
+		/// </summary>
+		public static string Setting(string name, string fallback)
 		{
 			string value = Environment.GetEnvironmentVariable(name);
 			return string.IsNullOrEmpty(value) ? fallback : value;

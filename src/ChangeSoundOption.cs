@@ -13,14 +13,15 @@ public class ChangeSoundOption : MonoBehaviour {
 
 	/// <summary>
 	/// The bar at 1 means on. A value that already matches the setting (the menu placing the bar
-	/// as it opens) changes nothing; the labels follow the bar either way.
+	/// as it opens) only recolours the labels; the on and off handlers recolour them themselves.
 	/// </summary>
 	public void FollowScroll() {
 		bool on = GetComponent<UIScrollBar>().value == 1;
 		if (on != Game.GetInstance().userPrefs.soundOn) {
 			Dispatch(on);
+		} else {
+			Renvarix.RenvarixLib.instance.eventDispatcher.dispatch(OptionsMenuController.UPDATE_SOUND_TEXT_COLOR);
 		}
-		Renvarix.RenvarixLib.instance.eventDispatcher.dispatch(OptionsMenuController.UPDATE_SOUND_TEXT_COLOR);
 	}
 
 	private void Dispatch(bool on) {

@@ -455,6 +455,7 @@ public class GameController : MonoBehaviour
 			Game.GetInstance().userPrefs.vegasCumulativePoints = gameModel.Score;
 		}
 
+		BannerMetricsHelper.onBannerMetricsDelegate -= AdjustCurrentScene;
 		removeListeners();
 
 		// reset card view<->model references

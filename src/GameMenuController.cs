@@ -392,6 +392,8 @@ public class GameMenuController : MonoBehaviour
             _isShowingMediumRect = false;
         }
 
+        // CloseMenu cleared the flag; the end-game menu is shown again, so Back asks to quit.
+        _endGameMenu = true;
         _menu = OpenMenu().Find("EndGameSingleMenu").gameObject;
 
         UpdateEndGameStats(_endGameStats);

@@ -92,12 +92,12 @@ public class StartScreenController : MonoBehaviour
         // Configure banner position
         sharedInstance.SetupBannerContainerGravity(Renvarix.Android.Gravity.BOTTOM);
         
-        // The metrics helper is a singleton that outlives this scene. Subscribing only before its
-        // first Init avoids piling up handlers when the home screen is loaded again. OnDestroy
-        // unsubscribes AdjustCurrentScene.
+        // The metrics helper is a singleton that outlives this scene, so it is initialized only once.
+        // Each home screen subscribes, and OnDestroy unsubscribes AdjustCurrentScene, so handlers
+        // do not pile up when the home screen is loaded again.
+        BannerMetricsHelper.onBannerMetricsDelegate += AdjustCurrentScene;
         if (!Singleton<BannerMetricsHelper>.Instance.Initialized)
         {
-            BannerMetricsHelper.onBannerMetricsDelegate += AdjustCurrentScene;
             Singleton<BannerMetricsHelper>.Instance.Init();
         }
 

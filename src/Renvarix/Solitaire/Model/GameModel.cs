@@ -997,7 +997,7 @@ namespace Renvarix.Solitaire.Model {
 			if (!CardModelParam.IsTable(container)) {
 				return null;
 			}
-			List<Card> pile = this.GetContainer(container);
+			List<Card> pile = new List<Card>(this.GetContainer(container));
 			int lastFlippedIndex = -1;
 			for (int i = 0; i < pile.Count; i++) {
 				if (!pile[i].Flipped) {
@@ -1005,7 +1005,7 @@ namespace Renvarix.Solitaire.Model {
 					break;
 				}
 			}
-			if (lastFlippedIndex > 0) {
+			if (lastFlippedIndex >= 0) {
 				pile.RemoveRange(0, lastFlippedIndex + 1);
 			}
 			return pile;

@@ -776,10 +776,10 @@ public class GameController : MonoBehaviour
 		canShowAutoHint = false;
 		firstMovement = true;
 		
-		// for each move returned add to the Undo Stack
+		// for each move returned, score it as a played card and add it to the Undo Stack
 		List<CardModelParam> autoCompleteList = gameModel.AutoComplete();
 		foreach (CardModelParam autoCompleteCard in autoCompleteList) {
-			gameModel.AddUndoActionToStack(autoCompleteCard, 0);
+			gameModel.AddUndoActionToStack(autoCompleteCard, -1 * UpdateScore(autoCompleteCard));
 		}
 		
 		// One completion callback for each of the four foundation piles; _isAutoCompleteAnimating
@@ -1293,7 +1293,8 @@ public class GameController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds the score for a move that has already happened and returns the amount. Standard
+	/// Adds the score for a move that has already happened and returns the amount the score really
+	/// changed by, so an undo refunds no more of a penalty than the zero floor let through. Standard
 	/// scoring: to a foundation +10, waste pile to table +5, foundation to table -15, plus 5 if the
 	/// move turned over the card beneath. Vegas scoring: +5 only for a move to a foundation.
 	/// </summary>
@@ -1323,8 +1324,9 @@ public class GameController : MonoBehaviour
 			}
 		}
 
+		int previousScore = gameModel.Score;
 		gameModel.Score += addedScore;
-		return addedScore;
+		return gameModel.Score - previousScore;
 	}
 
 	private void EnableGameInteraction(Renvarix.IEvent evnt)

@@ -233,7 +233,16 @@ public class StartScreenController : MonoBehaviour
 
         Game.GetInstance().userPrefs.ChangeMode(Game.Mode.MULTI);
 
-        Application.LoadLevel("ChooseDrawTypeScene");
+        // As in single player, a saved game is continued or given up before a draw type is chosen;
+        // the game scene would otherwise resume it under the newly chosen draw type.
+        if (Game.GetInstance().HasSavedGame())
+        {
+            OpenSavedGamePopup();
+        }
+        else
+        {
+            Application.LoadLevel("ChooseDrawTypeScene");
+        }
 	}
 	 
 	/// <summary>

@@ -62,6 +62,11 @@ public class JobTests : World
 		Boot();
 		Do("tap MultiPlayerButton");
 		Assert.Equal((Game.Mode.MULTI, Scenes.CHOOSE), (U.gameMode, EngineHost.CurrentScene));
+		Game.GetInstance().SaveGame(Dealt(7));
+		Do("tap BackButton", "tap MultiPlayerButton");
+		Assert.True(Open("SavedGamePopup"));
+		Do("tap NewGameButton");
+		Assert.Equal((Game.Mode.MULTI, Scenes.CHOOSE, 1), (U.gameMode, EngineHost.CurrentScene, One.GamesLost));
 	}
 
 	[Fact]

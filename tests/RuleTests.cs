@@ -75,6 +75,10 @@ public class RuleTests : World
 		Resume(Board("C5 h8|s9|c1", waste: "d2 d3"), Vegas);
 		Do("drag clubs_1 FoundationPile1", "tap UndoBtn");
 		Assert.Equal((start, 0), (Cards(M), M.Score));
+		Resume(Board("s2|c9", "h1", deck: "d5 d6"));
+		start = Cards(M);
+		Do("drag hearts_1 TablePile1", "tap UndoBtn");
+		Assert.Equal((start, 0), (Cards(M), M.Score));
 	}
 
 	[Fact]
@@ -100,7 +104,7 @@ public class RuleTests : World
 		Resume(Board("s13 h12|h13 s12 h11", "h10|c13|d13|s10", deck: "s11"));
 		Assert.True(Open("AutoCompletePopup"));
 		Do("tap YesButton");
-		Assert.Equal((true, true, 7, 1), (M.IsEndGame(), Open("EndGameSingleMenu"), M.UndoStack.Count, One.GamesWon));
+		Assert.Equal((true, true, 7, 1, 60), (M.IsEndGame(), Open("EndGameSingleMenu"), M.UndoStack.Count, One.GamesWon, M.Score));
 		Shown();
 	}
 

@@ -991,19 +991,17 @@ public class GameController : MonoBehaviour
 		GetComponent<AudioController>().StopCardDragSound();
 		groupedDragCards.Clear();
 		
-		Vector3 pt = pos;
-		Vector3 fwd = Vector3.forward;
-		Ray r = new Ray(pt, fwd);
-		RaycastHit rh;
+		Ray ray = new Ray(pos, Vector3.forward);
+		RaycastHit hit;
 		var mask = 1 << 8;
 		
 		Card cardModel = Singleton<CardModelViewManager>.Instance.getModelFromView(cardView);
 		CardModelParam.Containers origContainer = gameModel.GetContainer(cardModel);
 
-		if (Physics.Raycast(r, out rh, 10, mask)) {
+		if (Physics.Raycast(ray, out hit, 10, mask)) {
 			// Throws InvalidContainerTagException if the hit collider's tag is not a registered
 			// container.
-			CardModelParam.Containers containerModel = GetContainerFromTag(rh.collider.tag);
+			CardModelParam.Containers containerModel = GetContainerFromTag(hit.collider.tag);
 			
 			// A null result means the drop is illegal, and the origin pile is animated back into
 			// its layout.
@@ -1177,7 +1175,7 @@ public class GameController : MonoBehaviour
 	// called when game ends
 	private EndGameSingleStats UpdateUserPrefs()
 	{
-		GameStatistics.Score libScore, currentScore;
+		GameStatistics.Score gameScore, bestScore;
 		bool isNewBest = false;
 		GameStatistics stats;
 
@@ -1216,17 +1214,17 @@ public class GameController : MonoBehaviour
 			stats.MostWinningMoves = gameModel.NumberOfMovements;
 		}
 
-		libScore = new GameStatistics.Score(gameModel.Score, gameModel.NumberOfMovements, gameModel.Time);
+		gameScore = new GameStatistics.Score(gameModel.Score, gameModel.NumberOfMovements, gameModel.Time);
 		if (Game.GetInstance().IsVegas()) {
 			// It is a vegas game
-			currentScore = stats.BestVegasScore;
+			bestScore = stats.BestVegasScore;
 			// The new score only counts as a best when it is strictly greater, so tying the best
 			// does not count.
-			if (currentScore.score < libScore.score)
+			if (bestScore.score < gameScore.score)
 			{
 				// NEW BEST
 				isNewBest = true;
-				currentScore = libScore;
+				bestScore = gameScore;
 				stats.SetBestVegasScore(gameModel.Score, gameModel.NumberOfMovements, gameModel.Time);
 			}
 			if (Game.GetInstance().userPrefs.vegasCumulative) {
@@ -1234,12 +1232,12 @@ public class GameController : MonoBehaviour
 			}
 		} else {
 			// It is a standard game
-			currentScore = stats.BestStandardScore;
-			if (currentScore.score < libScore.score)
+			bestScore = stats.BestStandardScore;
+			if (bestScore.score < gameScore.score)
 			{
 				// NEW BEST
 				isNewBest = true;
-				currentScore = libScore;
+				bestScore = gameScore;
 				stats.SetBestStandardScore(gameModel.Score, gameModel.NumberOfMovements, gameModel.Time);
 			}
 		}
@@ -1250,7 +1248,7 @@ public class GameController : MonoBehaviour
 			stats.LongestWinningStreak = stats.CurrentWinningStreak;
 		}
 
-		return new EndGameSingleStats(libScore, currentScore, isNewBest);
+		return new EndGameSingleStats(gameScore, bestScore, isNewBest);
 	}
 
 	private void UpdateLeaderboards()

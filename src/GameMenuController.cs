@@ -411,8 +411,8 @@ public class GameMenuController : MonoBehaviour
 
         // False marks a start from a menu that has already finished, not an interruption of a
         // running game.
-        bool restartGame = false;
-        RenvarixLib.instance.eventDispatcher.dispatch(START_NEW_GAME, restartGame);
+        bool currentGameLost = false;
+        RenvarixLib.instance.eventDispatcher.dispatch(START_NEW_GAME, currentGameLost);
         CloseMenu();
     }
 
@@ -423,8 +423,8 @@ public class GameMenuController : MonoBehaviour
             _isShowingMediumRect = false;
         }
 
-        bool restartGame = false;
-        RenvarixLib.instance.eventDispatcher.dispatch(RESTART_GAME, restartGame);
+        bool currentGameLost = false;
+        RenvarixLib.instance.eventDispatcher.dispatch(RESTART_GAME, currentGameLost);
         CloseMenu();
     }
 
@@ -432,16 +432,16 @@ public class GameMenuController : MonoBehaviour
     {
         // True marks the current game as interrupted. The event is dispatched before the UI
         // closes.
-        bool restartGame = true;
-        RenvarixLib.instance.eventDispatcher.dispatch(START_NEW_GAME, restartGame);
+        bool currentGameLost = true;
+        RenvarixLib.instance.eventDispatcher.dispatch(START_NEW_GAME, currentGameLost);
         ClosePopup();
         CloseMenu();
     }
 
     public void StopAndReplayCurrentDeal()
     {
-        bool restartGame = true;
-        RenvarixLib.instance.eventDispatcher.dispatch(RESTART_GAME, restartGame);
+        bool currentGameLost = true;
+        RenvarixLib.instance.eventDispatcher.dispatch(RESTART_GAME, currentGameLost);
         ClosePopup();
         CloseMenu();
     }

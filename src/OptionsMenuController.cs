@@ -243,13 +243,13 @@ public class OptionsMenuController : MonoBehaviour {
 	}
 
 	public void ChangeBackground(){
-		UIScrollBar _scroll = ChangeBackgroundOptionScroll.GetComponent<UIScrollBar>();
+		UIScrollBar scroll = ChangeBackgroundOptionScroll.GetComponent<UIScrollBar>();
 		// The early return skips both the store and the redraw when the chosen image is already
 		// active.
-		int id = ConvertValueToBkgId(_scroll.value, (_scroll.numberOfSteps-1));
+		int id = ConvertValueToBkgId(scroll.value, (scroll.numberOfSteps-1));
 		if(Game.GetInstance().userPrefs.gameBackground == id) return;
 		// An id outside 1 to the step count falls back to image 1.
-		if (id > _scroll.numberOfSteps || id < 1) {
+		if (id > scroll.numberOfSteps || id < 1) {
 			id = 1;
 		}
 		Game.GetInstance().userPrefs.gameBackground = id;
@@ -257,10 +257,10 @@ public class OptionsMenuController : MonoBehaviour {
 	}
 
 	public void ChangeCardBackground(){
-		UIScrollBar _scroll = ChangeCardBackgroundOptionScroll.GetComponent<UIScrollBar>();
-		int id = ConvertValueToBkgId(_scroll.value, (_scroll.numberOfSteps-1));
+		UIScrollBar scroll = ChangeCardBackgroundOptionScroll.GetComponent<UIScrollBar>();
+		int id = ConvertValueToBkgId(scroll.value, (scroll.numberOfSteps-1));
 		if(Game.GetInstance().userPrefs.cardBackground == id) return;
-		if (id > _scroll.numberOfSteps || id < 1) {
+		if (id > scroll.numberOfSteps || id < 1) {
 			id = 1;
 		}
 		Game.GetInstance().userPrefs.cardBackground = id;

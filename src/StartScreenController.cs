@@ -63,15 +63,15 @@ public class StartScreenController : MonoBehaviour
 
 		Singleton<LocalizationController>.Instance.init();
 
-        string testGameName = Localization.Get("solitaire_game_name");
+        string gameName = Localization.Get("solitaire_game_name");
 
-        SolitaireLog.Log("START SCREEN CONTROLLER - GAME NAME: " + testGameName);
+        SolitaireLog.Log("START SCREEN CONTROLLER - GAME NAME: " + gameName);
 
         // The rating prompt is set up again only when the localized game name differs from the one
         // it already holds, so a scene reload keeps its counters.
-        if (RateAppStandalone.Instance.gameName != testGameName)
+        if (RateAppStandalone.Instance.gameName != gameName)
         {
-            RateAppStandalone.Instance.init(testGameName, 0, 0, 24, 2);
+            RateAppStandalone.Instance.init(gameName, 0, 0, 24, 2);
         }
 
         Singleton<Renvarix.Solitaire.Plugins.Implementations.GameServices>.Instance.Init();

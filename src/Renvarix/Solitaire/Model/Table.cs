@@ -120,13 +120,13 @@ namespace Renvarix.Solitaire.Model
 		}
 			
 		/// <summary>
-		/// Puts the cards in at destionationIndex without checking them, so call
+		/// Puts the cards in at destinationIndex without checking them, so call
 		/// IsTopCardFromPileValid first.
 		/// </summary>
-		public override void AddCardPile(List<Card> cardPile, CardModelParam.Containers container, int destionationIndex)
+		public override void AddCardPile(List<Card> cardPile, CardModelParam.Containers container, int destinationIndex)
 		{
 			List<Card> targetPile = table[CardModelParam.GetTablePileIndex(container)];
-			targetPile.InsertRange(destionationIndex, cardPile);
+			targetPile.InsertRange(destinationIndex, cardPile);
 		}
 
 		/// <summary>

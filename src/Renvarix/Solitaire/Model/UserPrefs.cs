@@ -30,15 +30,15 @@ public class UserPrefs
 
 	//Generate sac url link with params
 	public static string GenerateFullURL(){
-		StringBuilder paramss = new StringBuilder();
-		paramss.Append(SAC_URL).Append("?game=" + URL_PARAM_GAME).Append("&lang=" + GetURLParamLanguage())
+		StringBuilder urlBuilder = new StringBuilder();
+		urlBuilder.Append(SAC_URL).Append("?game=" + URL_PARAM_GAME).Append("&lang=" + GetURLParamLanguage())
 				.Append("&appName=" + GetURLParamApplication()).Append("&appVersion="+ new TrackedBundleVersion().current.version)
 				.Append("&deviceId=" + GetURLParamDeviceID())
 				.Append("&deviceModel=" + System.Uri.EscapeDataString(GetURLParamDeviceModel()))
 				.Append("&osVersion=" + System.Uri.EscapeDataString(GetURLParamOSVersion()))
 				.Append("&deviceDimensions=" + GetURLParamDeviceDimensions())
 				.Append("&application=" + GetURLParamApplication());
-		String fullURL = paramss.ToString();
+		String fullURL = urlBuilder.ToString();
 		SolitaireLog.Log(fullURL);
 		return fullURL;
 	}

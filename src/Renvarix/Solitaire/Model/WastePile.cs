@@ -52,9 +52,9 @@ namespace Renvarix.Solitaire.Model
 			return true;
 		}
 			
-		public override void AddCardPile(List<Card> cardPile, int destionationIndex)
+		public override void AddCardPile(List<Card> cardPile, int destinationIndex)
 		{
-			wastePile.InsertRange(destionationIndex, cardPile);
+			wastePile.InsertRange(destinationIndex, cardPile);
 		}
 
 		public override Card GetCard(int cardIndex)

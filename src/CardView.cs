@@ -147,7 +147,7 @@ public class CardView : MonoBehaviour {
 		set {
 			_isSelected = value;
 			if (!_isSelected)
-				_frontCard.color = new Color(1f, 1, 1);
+				_frontCard.color = Color.white;
 			else
 				_frontCard.color = new Color(0.9647059f, 0.9254902f, 0.5176471f);
 		}

@@ -15,7 +15,7 @@ public class StartScreenController : MonoBehaviour
 	
 	void Start ()
 	{
-		versionControl = (VersionControl)GameObject.Find("VersionControlGameObject").GetComponent<VersionControl>();	
+		versionControl = GameObject.Find("VersionControlGameObject").GetComponent<VersionControl>();	
 		
 		if(versionControl != null)
 		{

@@ -102,7 +102,7 @@ namespace Renvarix.Solitaire.Model {
 		/// Used only by Json.NET. Every field, apart from the animation callback, is filled from
 		/// the saved JSON.
 		/// </summary>
-		[JsonConstructorAttribute]
+		[JsonConstructor]
 		private GameModel() {
 		}
 
@@ -312,7 +312,7 @@ namespace Renvarix.Solitaire.Model {
 		/// </summary>
 		public CardModelParam FindPossibleMove(Card card, CardModelParam.Containers container, bool magicWand = false, bool minValueIsZero = false) {
 			List<CardModelParam> possibleMoves = this.FindAllPossibleMoves(card, container, magicWand, minValueIsZero);
-			int maxValue = -2147483648;
+			int maxValue = int.MinValue;
 			if (minValueIsZero) {
 				maxValue = 0;
 			}
@@ -335,7 +335,7 @@ namespace Renvarix.Solitaire.Model {
 				List<CardModelParam> candidates = new List<CardModelParam>();
 				CardModelParam bestMove = null;
 				int value = 0;
-				int bestValue = -2147483648;
+				int bestValue = int.MinValue;
 				if (this.IsCardMovableFromDeck(card, container)) {
 					moves.AddRange(this.FindValidMoveFromDeckToWastePile(card, Game.GetInstance().IsDrawThree()));
 				} else {
@@ -345,7 +345,7 @@ namespace Renvarix.Solitaire.Model {
 						if (this.IsCardMovableFromTable(card, container, magicWand)) {
 							// Only the best foundation move is kept.
 							candidates = this.FindValidMoveFromTableToFoundation(card, container, magicWand);
-							bestValue = -2147483648;
+							bestValue = int.MinValue;
 							bestMove = null;
 							foreach (CardModelParam candidate in candidates) {
 								value = this.Evaluate(candidate);
@@ -364,7 +364,7 @@ namespace Renvarix.Solitaire.Model {
 								moves.AddRange(this.FindValidMoveFromTableToTable(card, container, magicWand));
 							} else {
 								candidates = this.FindValidMoveFromTableToTable(card, container, magicWand);
-								bestValue = -2147483648;
+								bestValue = int.MinValue;
 								bestMove = null;
 								foreach (CardModelParam candidate in candidates) {
 									value = this.Evaluate(candidate);
@@ -380,7 +380,7 @@ namespace Renvarix.Solitaire.Model {
 						} else {
 							if (this.IsCardMovableFromWastePile(card, container)) {
 								candidates = this.FindValidMoveFromWastePileToFoundation(card);
-								bestValue = -2147483648;
+								bestValue = int.MinValue;
 								bestMove = null;
 								foreach (CardModelParam candidate in candidates) {
 									value = this.Evaluate(candidate);
@@ -396,7 +396,7 @@ namespace Renvarix.Solitaire.Model {
 									moves.AddRange(this.FindValidMoveFromWastePileToTable(card));
 								} else {
 									candidates = this.FindValidMoveFromWastePileToTable(card);
-									bestValue = -2147483648;
+									bestValue = int.MinValue;
 									bestMove = null;
 									foreach (CardModelParam candidate in candidates) {
 										value = this.Evaluate(candidate);
@@ -542,7 +542,7 @@ namespace Renvarix.Solitaire.Model {
 					if (this.IsCardMovableFromTable(card, cardModelParam.Source, false)) {
 						List<CardModelParam> followingMoves = null;
 						// This probe plays the move so the card that would be exposed can be
-						// tested, then line 525 puts it back. Because animate is false, the probe
+						// tested, then the undo MoveCard below puts it back. Because animate is false, the probe
 						// neither counts as a movement nor fires the animation callback.
 						this.MoveCard(cardModelParam, false, false);
 						followingMoves = this.FindValidMoveFromTableToFoundation(card, cardModelParam.Source, false);
@@ -783,7 +783,7 @@ namespace Renvarix.Solitaire.Model {
 			} else {
 				CardModelParam result = null;
 				CardModelParam cardModelParam = null;
-				int bestValue = -2147483648;
+				int bestValue = int.MinValue;
 				foreach (KeyValuePair<Card, CardModelParam.Containers> current in flippedCards) {
 					cardModelParam = this.FindPossibleMove(current.Key, current.Value, true, false);
 					if (cardModelParam != null && this.Evaluate(cardModelParam) > bestValue) {
@@ -958,14 +958,7 @@ namespace Renvarix.Solitaire.Model {
 				}
 			}
 			if (!pile.Contains(card)) {
-				throw new CardNotFoundException(string.Concat(new object[]
-				{
-					"Card ",
-					card,
-					" in container ",
-					cardContainer,
-					" was not found in the correspondent model container."
-				}));
+				throw new CardNotFoundException("Card " + card + " in container " + cardContainer + " was not found in the correspondent model container.");
 			}
 			int index = pile.IndexOf(card);
 			return pile.GetRange(index, pile.Count - index);
@@ -1034,14 +1027,7 @@ namespace Renvarix.Solitaire.Model {
 				}
 			}
 			if (!pile.Contains(card)) {
-				throw new CardNotFoundException(string.Concat(new object[]
-				{
-					"Card ",
-					card,
-					" in container ",
-					cardContainer,
-					" was not found in the correspondent model container."
-				}));
+				throw new CardNotFoundException("Card " + card + " in container " + cardContainer + " was not found in the correspondent model container.");
 			}
 			int index = pile.IndexOf(card);
 			if (index < count - 1) {
@@ -1224,7 +1210,7 @@ namespace Renvarix.Solitaire.Model {
 		}
 		private bool IsCardMovableFromWastePile(Card card, CardModelParam.Containers container)
 		{
-			if (container.Equals(CardModelParam.Containers.WastePile) && container.Equals(CardModelParam.Containers.WastePile) && card.Equals(this.wastePile.GetCard(this.wastePile.Count - 1)) && !card.Flipped) {
+			if (container.Equals(CardModelParam.Containers.WastePile) && card.Equals(this.wastePile.GetCard(this.wastePile.Count - 1)) && !card.Flipped) {
 				return true;
 			}
 			return false;
@@ -1352,7 +1338,7 @@ namespace Renvarix.Solitaire.Model {
 		}
 		public class InvalidNumberOfCardsException : Exception
 		{
-			public InvalidNumberOfCardsException(int numberOfCards) : base(string.Concat("Expected ", 52, " cards in total, found ", numberOfCards, ".")) {
+			public InvalidNumberOfCardsException(int numberOfCards) : base("Expected 52 cards in total, found " + numberOfCards + ".") {
 			}
 		}
 		public delegate void AnimateModelEvent(CardModelParam cardModelParam);

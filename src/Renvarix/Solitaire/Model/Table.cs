@@ -305,7 +305,7 @@ namespace Renvarix.Solitaire.Model
 
 			// Checks if the top card's value is exactly one minor than the under card 
 			if (!(card.Suit.Equals(allowedSuit1) || card.Suit.Equals(allowedSuit2)) ||
-				((int)card.Value + 1) != (int)underCard.Value)
+				(card.Value + 1) != underCard.Value)
 			{
 				return false;
 			}

@@ -223,8 +223,7 @@ public class CardView : MonoBehaviour {
 
 		// currTime starts at Time.time and gains deltaTime each frame, so it stays in the same
 		// clock as _startingTime and _endTime.
-		float timeNow = Time.deltaTime;
-		anim.to_params.currTime += timeNow;
+		anim.to_params.currTime += Time.deltaTime;
 
 		// The final frame snaps to the exact target instead of lerping, so rounding never leaves
 		// the card short.
@@ -239,8 +238,7 @@ public class CardView : MonoBehaviour {
 		// gives 0.25, mapped to 0.15625.
 		float currLerpingTime = (anim.to_params.currTime - _startingTime)/anim.to_params.duration;
 		
-		float t = 0;
-		t = EaseInOut(currLerpingTime);
+		float t = EaseInOut(currLerpingTime);
 		
 		transform.localRotation = Quaternion.Lerp(anim.to_params.fromRot, anim.to_params.toRot, t);
 		transform.localPosition = Vector3.Lerp(anim.to_params.fromPos, anim.to_params.toPos, t);
@@ -414,7 +412,7 @@ public class CardView : MonoBehaviour {
 	/// </summary>
 	float EaseInOut(float t)
 	{
-		return t = t * t * (3 - 2 * t);
+		return t * t * (3 - 2 * t);
 	}
 	float EaseInOutSmooth(float t)
 	{

@@ -51,7 +51,6 @@ public class ChooseDrawTypeController : MonoBehaviour
 		// With banner metrics known the logo sits at -92. Without them it falls back to -160.
 		if (Singleton<BannerMetricsHelper>.Instance.hasBannerRectMetrics) 
 		{
-			Rect bannerRectangle = Singleton<BannerMetricsHelper>.Instance.BannerRectangle;
 			_solitaireLogo.GetComponent<UISprite>().topAnchor.absolute = -92;
 		} else
 		{

@@ -1135,8 +1135,7 @@ public class GameController : MonoBehaviour
 			int index = CardModelParam.GetFoundationPileIndex(container);
 			List<CardAnimationParams> animParams;
 			if (_isAutoCompleteAnimating) {
-				PileCardAnimationType type = new PileCardAnimationType(0.3f);
-				animParams = foundationCardContainers[index].getAnimationParams(type);
+				animParams = foundationCardContainers[index].getAnimationParams(new PileCardAnimationType(0.3f));
 			} else {
 				animParams = foundationCardContainers[index].getAnimationParams(new PileCardAnimationType());
 			}
@@ -1381,10 +1380,9 @@ public class GameController : MonoBehaviour
 
 	public void UpdateCardsBackFace()
 	{
-		Sprite newFace = null;
 		int cardBackgroundIndex = Game.GetInstance().userPrefs.cardBackground;
 		
-		newFace = _gameSprites.getSpriteByName("cardBkg_0" + cardBackgroundIndex);
+		Sprite newFace = _gameSprites.getSpriteByName("cardBkg_0" + cardBackgroundIndex);
 		foreach (Card card in gameModel.Deck.GetPile()) {
 			UpdateCardBackFace(Singleton<CardModelViewManager>.Instance.getViewFromModel(card), newFace);
 		}

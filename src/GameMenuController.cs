@@ -264,8 +264,7 @@ public class GameMenuController : MonoBehaviour
         // The flag is cleared just before it is tested, so the branch below always runs.
         _isShowingMediumRect = false;
 
-        Renvarix.Event evt = (Renvarix.Event)evnt;
-        _endGameStats = evt.data;
+        _endGameStats = ((Renvarix.Event)evnt).data;
 
         // While this is set, Back opens the quit popup instead of closing the menu.
         _endGameMenu = true;

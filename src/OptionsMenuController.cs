@@ -279,8 +279,7 @@ public class OptionsMenuController : MonoBehaviour {
 		double intervalValue = Convert.ToDouble (interval);
 		double dBkgId = userValue / intervalValue;
 		
-		int bkgId = Convert.ToInt32 (dBkgId) + 1;
-		return bkgId;
+		return Convert.ToInt32 (dBkgId) + 1;
 	}
 
 	/// <summary>

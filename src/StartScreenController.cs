@@ -146,8 +146,6 @@ public class StartScreenController : MonoBehaviour
 
         if (Singleton<BannerMetricsHelper>.Instance.hasBannerRectMetrics)
         {
-            Rect rect = Singleton<BannerMetricsHelper>.Instance.BannerRectangle;
-
             _solitaireLogo.GetComponent<UISprite>().topAnchor.absolute = -92;
         }
         else
@@ -275,11 +273,9 @@ public class StartScreenController : MonoBehaviour
 
 		_menu.SetActive(true);
 
-        Renvarix.Android.SmartAds sharedInstance = Renvarix.Android.SmartAds.SharedInstance;
-
         // The banner is hidden while a menu is open. CloseMenu shows it again and restores the
         // native icons that were hidden here.
-        sharedInstance.SetBannerHidden(true);
+        Renvarix.Android.SmartAds.SharedInstance.SetBannerHidden(true);
 
 	}
 
@@ -308,9 +304,7 @@ public class StartScreenController : MonoBehaviour
 
 		_menu.SetActive(true);
 
-        Renvarix.Android.SmartAds sharedInstance = Renvarix.Android.SmartAds.SharedInstance;
-
-        sharedInstance.SetBannerHidden(true);
+        Renvarix.Android.SmartAds.SharedInstance.SetBannerHidden(true);
 	}
     	
 	public void OnInviteFriendsButtonPressed()
@@ -396,9 +390,7 @@ public class StartScreenController : MonoBehaviour
 	{
 		ClosePopup();
 
-        Renvarix.Android.SmartAds sharedInstance = Renvarix.Android.SmartAds.SharedInstance;
-
-        sharedInstance.ShowStartMatch();
+        Renvarix.Android.SmartAds.SharedInstance.ShowStartMatch();
 
 		Application.LoadLevel("NewGameScene");
 	}
@@ -529,9 +521,7 @@ public class StartScreenController : MonoBehaviour
 	
 	Transform FindPopup()
 	{
-		Transform ctrl = transform.Find("Popups");		
-		
-		return ctrl;
+		return transform.Find("Popups");
 	}
 
 	/// <summary>

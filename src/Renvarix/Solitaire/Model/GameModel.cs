@@ -1240,9 +1240,9 @@ namespace Renvarix.Solitaire.Model {
 		{
 			List<CardModelParam> moves = new List<CardModelParam>();
 			for (int i = 0; i < this.table.Length; i++) {
-				CardModelParam item = this.FindValidMoveFromWastePileToTablePile(card, CardModelParam.GetTablePileEnum(i));
-				if (item != null) {
-					moves.Add(item);
+				CardModelParam cardModelParam = this.FindValidMoveFromWastePileToTablePile(card, CardModelParam.GetTablePileEnum(i));
+				if (cardModelParam != null) {
+					moves.Add(cardModelParam);
 				}
 			}
 			return moves;

@@ -44,11 +44,9 @@ public class UserPrefs
 	}
 
 		public static string GetInviteFriendsAppURL(){
-			string appLink = string.Empty;
-				// Adds the country code for the system language to the end of the store URL's
-				// language parameter.
-				appLink = ANDROID_STORE_URL + LocaleUtils.Instance.GetCountry(UnityEngine.Application.systemLanguage);
-			return appLink;
+			// Adds the country code for the system language to the end of the store URL's
+			// language parameter.
+			return ANDROID_STORE_URL + LocaleUtils.Instance.GetCountry(UnityEngine.Application.systemLanguage);
 		}
 
 	/// <summary>
@@ -56,9 +54,7 @@ public class UserPrefs
 	/// parameters.
 	/// </summary>
 	private static string GetURLParamApplication() {
-		string app = string.Empty;
-		app = "ANDROID_PHONE";
-			return URL_PARAM_GAME + "_" + app;
+		return URL_PARAM_GAME + "_ANDROID_PHONE";
 	}
 
 	private static string GetURLParamLanguage(){

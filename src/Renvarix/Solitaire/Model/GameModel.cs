@@ -542,8 +542,9 @@ namespace Renvarix.Solitaire.Model {
 					if (this.IsCardMovableFromTable(card, cardModelParam.Source, false)) {
 						List<CardModelParam> followingMoves = null;
 						// This probe plays the move so the card that would be exposed can be
-						// tested, then the undo MoveCard below puts it back. Because animate is false, the probe
-						// neither counts as a movement nor fires the animation callback.
+						// tested, then the undo MoveCard below puts it back. Because animate is
+						// false, the probe neither counts as a movement nor fires the animation
+						// callback.
 						this.MoveCard(cardModelParam, false, false);
 						followingMoves = this.FindValidMoveFromTableToFoundation(card, cardModelParam.Source, false);
 						foreach (CardModelParam followingMove in followingMoves) {
